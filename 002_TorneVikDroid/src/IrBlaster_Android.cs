@@ -1,0 +1,68 @@
+using System;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Android.Hardware;
+using Java.Lang;
+using Exception = System.Exception;
+
+namespace TorneVik.Droid
+{
+	class IrBlaster_Android : IIrBlaster
+	{
+		public void Blast(string ProntoCodes)
+		{
+			TransmitProntoCode(ProntoCodes);
+		}
+		public void Transmit(int carrierFrequency, int[] pattern)
+		{
+			MainActivity.mCIR?.Transmit(carrierFrequency, pattern);
+		}
+		private void TransmitProntoCode(string prontoHexCode)
+		{
+			string[] Pronto = prontoHexCode.Split(' ');
+			// The second word is the Pronto carrier divisor; it becomes hertz as 1000000 / (N *
+			// 0.241246), so N = 0x6D gives about 38028 Hz.
+			int Frequency = Convert.ToInt32(Pronto[1], 16);
+			double kHz = 1000000 / (Frequency * 0.241246);
+			int HerzSignal = (int)kHz;
+			// The third and fourth words count burst pairs; each pair fills two pattern entries,
+			// one on-time and one off-time.
+			int KthPairOneSeq = Convert.ToInt32(Pronto[2], 16);
+			int KthPairTwoSeq = Convert.ToInt32(Pronto[3], 16);
+			int[] IrPattern = new int[(KthPairOneSeq * 2) + (KthPairTwoSeq * 2)];
+
+			int count = 0;
+			// Burst words start right after the four header words.
+			int i1 = 4;
+			int toLimit = i1 + (KthPairOneSeq * 2);
+
+			for (int i = i1; i < toLimit; i++)
+			{
+				// Each word counts carrier cycles. It is scaled by the period in microseconds,
+				// truncated by integer division, so at 38028 Hz each cycle counts as 26 µs.
+				IrPattern[count] = Convert.ToInt32(Pronto[i], 16) * (1000000 / HerzSignal);
+				count++;
+			}
+			int toLimitDto = toLimit + (KthPairTwoSeq * 2);
+			for (int i = toLimit; i < toLimitDto; i++)
+			{
+				IrPattern[count] = Convert.ToInt32(Pronto[i], 16) * (1000000 / HerzSignal);
+				count++;
+			}
+			try
+			{
+				MainActivity.mCIR.Transmit(HerzSignal, IrPattern);
+			}
+			catch (Exception ex)
+			{
+
+			}
+		}
+	}
+}
