@@ -11,6 +11,8 @@ using Android.Hardware;
 using Java.Lang;
 using Exception = System.Exception;
 
+[assembly: Dependency(typeof(TorneVik.Droid.IrBlaster_Android))]
+
 namespace TorneVik.Droid
 {
 	class IrBlaster_Android : IIrBlaster

@@ -2,7 +2,6 @@
 
 namespace TorneVik.Droid
 {
-	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.1.111")]
 	public partial class Resource
 	{
 		public partial class Style
