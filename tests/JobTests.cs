@@ -25,6 +25,9 @@ public class JobTests
     static JobTests()
     {
         new Thread(Looper.Loop) { IsBackground = true }.Start();
+        // The view model's timers fire on the thread pool, while each test holds a pool thread
+        // through its gestures; spare threads keep a busy two-core machine from firing them late.
+        ThreadPool.SetMinThreads(16, 16);
     }
 
     /// <summary>
