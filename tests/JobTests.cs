@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -173,11 +174,16 @@ public class JobTests
     public void CornerTapShowsHelpForFiveSeconds()
     {
         Start();
+        var offUi = new List<string>();
+        Phone.OnUi(() => ((INotifyPropertyChanged)Application.Current.MainPage.BindingContext).PropertyChanged +=
+            (s, e) => { if (Thread.CurrentThread != Looper.MainThread) offUi.Add(e.PropertyName); });
         Do("corner");
         Assert.Contains("FingerDown3SecWhiteOnOff100.png", Phone.Screen());
         Do("wait 5200");
         Assert.DoesNotContain("FingerDown3SecWhiteOnOff100.png", Phone.Screen());
         Assert.Empty(Sent());
+        // Bound views are the UI thread's: the help flag is cleared there, not on the timer's thread.
+        Assert.Empty(offUi);
     }
 
     [Fact]

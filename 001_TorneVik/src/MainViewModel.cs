@@ -160,7 +160,8 @@ namespace TorneVik
                 {
                 }
             });
-            tmrCloseHelp = new System.Threading.Timer((s) =>
+            // Fires on a pool thread; the bound flag is cleared on the UI thread.
+            tmrCloseHelp = new System.Threading.Timer((s) => Device.BeginInvokeOnMainThread(() =>
             {
                 try
                 {
@@ -169,7 +170,7 @@ namespace TorneVik
                 catch (Exception)
                 {
                 }
-            });
+            }));
 
             // Help is shown automatically only on the first launch.
             if (Xamarin.Essentials.Preferences.Get("IsFirstRun", true))
