@@ -147,10 +147,13 @@ namespace TorneVik
                 }
             });
 
-            tmrSingleTapDetected = new System.Threading.Timer((s) =>
+            // Fires on a pool thread; the swing runs on the UI thread, as touches do, and only while
+            // the wait is still on, so a second tap or a swipe that came first sends no swing.
+            tmrSingleTapDetected = new System.Threading.Timer((s) => Device.BeginInvokeOnMainThread(() =>
             {
                 try
                 {
+                    if (!IsWaitingToSecondTap) return;
                     IsWaitingToSecondTap = false;
                     tmrSingleTapDetected.Change(-1, -1);
                     DoVSwingAnimation?.Invoke(this, EventArgs.Empty);
@@ -159,7 +162,7 @@ namespace TorneVik
                 catch (Exception)
                 {
                 }
-            });
+            }));
             // Fires on a pool thread; the bound flag is cleared on the UI thread.
             tmrCloseHelp = new System.Threading.Timer((s) => Device.BeginInvokeOnMainThread(() =>
             {
