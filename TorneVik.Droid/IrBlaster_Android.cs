@@ -30,36 +30,35 @@ namespace TorneVik.Droid
 			string[] Pronto = prontoHexCode.Split(' ');
 			// The second word is the Pronto carrier divisor; it becomes hertz as 1000000 / (N *
 			// 0.241246), so N = 0x6D gives about 38028 Hz.
-			int Frequency = Convert.ToInt32(Pronto[1], 16);
-			double kHz = 1000000 / (Frequency * 0.241246);
-			int HerzSignal = (int)kHz;
+			int FrequencyCode = Convert.ToInt32(Pronto[1], 16);
+			int CarrierFrequency = (int)(1000000 / (FrequencyCode * 0.241246));
 			// The third and fourth words count burst pairs; each pair fills two pattern entries,
 			// one on-time and one off-time.
-			int KthPairOneSeq = Convert.ToInt32(Pronto[2], 16);
-			int KthPairTwoSeq = Convert.ToInt32(Pronto[3], 16);
-			int[] IrPattern = new int[(KthPairOneSeq * 2) + (KthPairTwoSeq * 2)];
+			int SequenceOnePairs = Convert.ToInt32(Pronto[2], 16);
+			int SequenceTwoPairs = Convert.ToInt32(Pronto[3], 16);
+			int[] IrPattern = new int[(SequenceOnePairs * 2) + (SequenceTwoPairs * 2)];
 
 			int count = 0;
 			// Burst words start right after the four header words.
-			int i1 = 4;
-			int toLimit = i1 + (KthPairOneSeq * 2);
+			int SequenceOneStart = 4;
+			int SequenceOneEnd = SequenceOneStart + (SequenceOnePairs * 2);
 
-			for (int i = i1; i < toLimit; i++)
+			for (int i = SequenceOneStart; i < SequenceOneEnd; i++)
 			{
 				// Each word counts carrier cycles. It is scaled by the period in microseconds,
 				// truncated by integer division, so at 38028 Hz each cycle counts as 26 µs.
-				IrPattern[count] = Convert.ToInt32(Pronto[i], 16) * (1000000 / HerzSignal);
+				IrPattern[count] = Convert.ToInt32(Pronto[i], 16) * (1000000 / CarrierFrequency);
 				count++;
 			}
-			int toLimitDto = toLimit + (KthPairTwoSeq * 2);
-			for (int i = toLimit; i < toLimitDto; i++)
+			int SequenceTwoEnd = SequenceOneEnd + (SequenceTwoPairs * 2);
+			for (int i = SequenceOneEnd; i < SequenceTwoEnd; i++)
 			{
-				IrPattern[count] = Convert.ToInt32(Pronto[i], 16) * (1000000 / HerzSignal);
+				IrPattern[count] = Convert.ToInt32(Pronto[i], 16) * (1000000 / CarrierFrequency);
 				count++;
 			}
 			try
 			{
-				MainActivity.mCIR.Transmit(HerzSignal, IrPattern);
+				MainActivity.mCIR.Transmit(CarrierFrequency, IrPattern);
 			}
 			catch (Exception ex)
 			{
