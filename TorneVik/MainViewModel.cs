@@ -278,10 +278,9 @@ namespace TorneVik
 
         private string GetNextFanSpeed(int dir)
         {
-            // Same codes as fs_1, fs_2, fs_3 and fs_Auto in that order; fs_OFF is not a stop. If
-            // the current speed is not in the list, IndexOf gives -1, so dir +1 lands on entry 0
-            // and dir -1 clamps to entry 0.
-            var l = (new[] { "1001", "0101", "0011", "1011" }).ToList();
+            // fs_OFF is not a stop. If the current speed is not in the list, IndexOf gives -1, so
+            // dir +1 lands on entry 0 and dir -1 clamps to entry 0.
+            var l = new[] { FanSpeeds.fs_1, FanSpeeds.fs_2, FanSpeeds.fs_3, FanSpeeds.fs_Auto }.ToList();
             var i = l.IndexOf(_FanSpeed);
             // Clamped to 0..3, so swiping past either end keeps the end speed.
             var oi = Math.Max(0, Math.Min(3, i + dir));
@@ -291,29 +290,29 @@ namespace TorneVik
         private void BlastCurrState(bool bPowerOff = false, bool bSwing = false)
         {
             string sCu = "1011 0010";
-            string sFan, sPow;
+            string sFan, sTempMode;
 
             if (bPowerOff)
             {
                 sFan = "0111 1011";
-                sPow = "1110 0000";
+                sTempMode = "1110 0000";
             }
             else if (bSwing)
             {
                 sFan = "0000 1111";
-                sPow = "1110 0000";
+                sTempMode = "1110 0000";
             }
             else
             {
                 sFan = _FanSpeed + " " + Powers.p_ON;
                 // Index is temperature minus 17, so 17 maps to entry 0 and 30 to entry 13; a
                 // stored temperature outside 17..30 would throw here.
-                sPow = Temperatures_17_30[_Temperature - 17] + " " + _Mode;
+                sTempMode = Temperatures_17_30[_Temperature - 17] + " " + _Mode;
             }
 
             // The frame is header, then three bytes each followed by its bitwise inverse, then the
             // end marker; spaces only aid reading and are stripped before timing generation.
-            var s = ("Hh " + sCu + " " + sCu.Inverted01() + " " + sFan + " " + sFan.Inverted01() + " " + sPow + " " + sPow.Inverted01() + " E").Replace(" ", "");
+            var s = ("Hh " + sCu + " " + sCu.Inverted01() + " " + sFan + " " + sFan.Inverted01() + " " + sTempMode + " " + sTempMode.Inverted01() + " E").Replace(" ", "");
 
             var out1 = gen_raw_timing(s);
             List<int> outAll = new List<int>();
