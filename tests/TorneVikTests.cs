@@ -18,12 +18,12 @@ using Xunit;
 /// Each test starts the app as the launcher does, through MainActivity.OnCreate on the stand-ins, and
 /// reads what it produced: the IR sends and dialogs the phone printed, the preferences, the screen.
 /// </summary>
-public class JobTests
+public class TorneVikTests
 {
     const string Header = "10110010";
     readonly StringWriter printed = new StringWriter();
 
-    static JobTests()
+    static TorneVikTests()
     {
         new Thread(Looper.Loop) { IsBackground = true }.Start();
         // The view model's timers fire on the thread pool, while each test holds a pool thread
